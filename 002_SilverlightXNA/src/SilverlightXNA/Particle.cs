@@ -113,7 +113,7 @@ public class Particle
             updateTrailTime = 0;
             
             //update array
-            for (int index = 0; index < rectangles.Count; index++)
+            for (int index = rectangles.Count - 1; index >= 0; index--)
             {
                 if (index > 0)
                 {
