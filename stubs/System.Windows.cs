@@ -150,6 +150,7 @@ namespace System.Windows.Navigation
 
 namespace System.Windows.Ink
 {
+    //App.xaml.cs has a using of this namespace
     public class Stroke
     {
     }
