@@ -28,24 +28,25 @@ namespace System.Windows
         {
             string[] parts = resourceLocator.OriginalString.TrimStart('/').Split(";component/");
             XElement root = XElement.Load(Assembly.Load(parts[0]).GetManifestResourceStream(parts[1]));
+            Type[] types = typeof(Application).Assembly.GetTypes();
             foreach (XElement element in root.Descendants())
             {
-                Type type = typeof(Application).Assembly.GetTypes().FirstOrDefault(t => t.Name == element.Name.LocalName);
+                Type type = types.FirstOrDefault(t => t.Name == element.Name.LocalName);
                 if (type == null)
                     continue;
                 object created = Activator.CreateInstance(type);
                 foreach (XAttribute attribute in element.Attributes())
                 {
                     string name = attribute.Name.LocalName;
+                    EventInfo handler = type.GetEvent(name);
                     if (attribute.Name.Namespace != XNamespace.None)
                     {
                         if (name == "Name")
                             ((FrameworkElement)component).names[attribute.Value] = created;
                     }
-                    else if (type.GetEvent(name) != null)
+                    else if (handler != null)
                     {
                         //hook the component's method of that name
-                        EventInfo handler = type.GetEvent(name);
                         handler.AddEventHandler(created, Delegate.CreateDelegate(handler.EventHandlerType, component, attribute.Value));
                     }
                     else
