@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Reflection;
 using System.Windows.Controls;
+using System.Windows.Navigation;
 using System.Windows.Media.Animation;
 using FingerWorksSLXNA;
 using Microsoft.Devices;
@@ -165,6 +166,21 @@ public class AppTests : IDisposable
         SharedGraphicsDeviceManager.Current.GraphicsDevice.Clear(Color.Black);
         GameTimer.RunFrame();
         Assert.Empty(Sprites);
+    }
+
+    [Fact]
+    public void ComingBackToThePageRunsOnlyItsNewExplosions()
+    {
+        Play();
+        Touch(240, 400);
+        Particle left = Field<List<Particle>>(Explosions[0], "particles")[0];
+        //the phone leaves the page and comes back to it, as on a switch to another app
+        foreach (string navigation in new[] { "OnNavigatedFrom", "OnNavigatedTo" })
+            typeof(MainPage).GetMethod(navigation, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { new NavigationEventArgs() });
+        Vector2 position = left.position;
+        GameTimer.RunFrame();
+        Assert.Equal(position, left.position);
+        Assert.Single(Sprites);
     }
 
     [Fact]

@@ -36,6 +36,10 @@ public class DnaTests
         Assert.Same(first.mutationProbabilities, second.mutationProbabilities);
         Assert.Same(first.mutationProbabilities, SpeciesProbabilityManager.New("j1"));
         Assert.NotSame(first.mutationProbabilities, new DNA("j1 other", .5f).mutationProbabilities);
+
+        //small and large chances go where they are named: a draw at .5 falls in the larger weight
+        Assert.Equal(1, new DNA("j1 small", 1f, .8f, .2f, 5).mutationProbabilities.Probability(new FixedRandom(.5)));
+        Assert.Equal(1, new DNA("j1 default", 1f).mutationProbabilities.Probability(new FixedRandom(.5)));
     }
 
     [Fact]

@@ -14,9 +14,12 @@ public class DNA
 
     internal DNAProbabilities mutationProbabilities;
 
+    //one generator for every DNA: new ones made close together would give the same numbers
+    private static Random random = new Random();
+
     public DNA(string speciesName, float chanceOfMutation)
     {
-        mutationProbabilities = SpeciesProbabilityManager.New(speciesName, chanceOfMutation, 0.2f, 0.8f, 5);
+        mutationProbabilities = SpeciesProbabilityManager.New(speciesName, chanceOfMutation, 0.8f, 0.2f, 5);
         genes = new Dictionary<string, double>();
     }
 
@@ -35,7 +38,6 @@ public class DNA
 
     public DNA Evolve()
     {
-        Random random = new Random();
         float mutationFactor = 0f;
 
         for (int i = 0; i < genes.Count; i ++)
@@ -127,7 +129,6 @@ public class DNA
 
     public double AddGene(string name)
     {
-        Random random = new Random();
         double pureGene = random.NextDouble();
         genes.Add(name, pureGene);
         return pureGene;

@@ -25,8 +25,8 @@ internal static class SpeciesProbabilityManager
         if (!speciesProbabilityList.TryGetValue(speciesName, out value))
         {
             float probNothing = 1 - mutationChance;
-            float probSmall = mutationChance * largeChance;
-            float probLarge = mutationChance * smallChance;
+            float probSmall = mutationChance * smallChance;
+            float probLarge = mutationChance * largeChance;
             value = new DNAProbabilities(probNothing, probSmall, probLarge, callsTillReset);
             speciesProbabilityList.Add(speciesName, value);
         }

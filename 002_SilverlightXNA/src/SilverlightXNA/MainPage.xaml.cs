@@ -124,10 +124,12 @@ namespace FingerWorksSLXNA
 
             SharedGraphicsDeviceManager.Current.GraphicsDevice.SetSharingMode(false);
 
-            //pause sounds
+            //pause sounds, and let go of the explosions: coming back makes new ones
             for (int index = 0; index < explosionCount; index++)
             {
                 explosions[index].fireworksSoundInstance.Pause();
+                timer.Update -= explosions[index].Update;
+                timer.Draw -= explosions[index].Draw;
             }
 
             //save project
