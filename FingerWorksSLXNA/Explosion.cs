@@ -55,7 +55,7 @@ public class Explosion
         for (int i = 0; i < maxParticles; i++)
         {
             Particle particle = new Particle();
-            particle.Diedevent += ParticleDied;
+            particle.Died += ParticleDied;
             particles.Add(particle);
         }
 

@@ -24,7 +24,7 @@ public class Particle
     public bool alive;
 
     List<byte> colorChannels = new List<byte>();
-    public event Action Diedevent;
+    public event Action Died;
 
     float speed;
 
@@ -104,7 +104,7 @@ public class Particle
         if (lifespan >= lifespanLimit)
         {
             alive = false;
-            Diedevent();
+            Died();
         }
 
         //update trail rectangles
