@@ -63,8 +63,7 @@ public class DNA
             if (mutationFactor != 0f)
             {
                 KeyValuePair<string, double> gene = genes.ElementAt(i);
-                float mutation = mutationFactor;
-                float value = MathHelper.Clamp((float)gene.Value + mutation, .001f, 1f);
+                float value = MathHelper.Clamp((float)gene.Value + mutationFactor, .001f, 1f);
                 genes[gene.Key] = value;
             }
         }
@@ -89,14 +88,14 @@ public class DNA
     {
         double temp = .5;
         GetGene(out temp, field, minimumValue, maximumValue, name);
-        field = (int)(MathHelper.Lerp((float)minimumValue, (float)maximumValue, (float)temp) + .5f);
+        field = (int)(MathHelper.Lerp(minimumValue, maximumValue, (float)temp) + .5f);
     }
 
     public void Assign(ref byte field, byte minimumValue, byte maximumValue, string name)
     {
         double temp = .5;
         GetGene(out temp, field, minimumValue, maximumValue, name);
-        field = (byte)(MathHelper.Lerp((float)minimumValue, (float)maximumValue, (float)temp) + .5f);
+        field = (byte)(MathHelper.Lerp(minimumValue, maximumValue, (float)temp) + .5f);
     }
 
     private void GetGene(out double geneValue, double field, double minimumValue, double maximumValue, string name)
@@ -118,7 +117,7 @@ public class DNA
     {
         if (field != 0)
         {
-            temp = (field - minimumValue) / (maximumValue - minimumValue);;
+            temp = (field - minimumValue) / (maximumValue - minimumValue);
             genes.Add(name, temp);
         }
         else

@@ -64,7 +64,7 @@ public class Particle
         dna.Assign(ref fadeLimit, 0.25, 1, "fade");
         dna.Assign(ref speed, 6, 20, "speed");
         
-        color = new Color((int)red, (int)green, (int)blue);
+        color = new Color(red, green, blue);
     }
 
     public void Start(DNA startDNA, Vector2 Position, float Angle)

@@ -44,7 +44,7 @@ internal class ProbabilityList
         {
             for (int i = 0; i < probabilities.Length; i++)
             {
-                probabilities[i] = ((probabilities[i] * 1) / sum);
+                probabilities[i] = probabilities[i] / sum;
             }
         }
         Array.Sort(probabilities, elements);
@@ -77,8 +77,7 @@ internal class ProbabilityList
     public byte Probability(Random callerRandom)
     {
         random = callerRandom;
-        byte eventIndex = (byte)TestProbabilities();
-        return (byte)elements[eventIndex]; 
+        return (byte)elements[TestProbabilities()];
     }
 
     /// <summary>
@@ -114,7 +113,7 @@ internal class ProbabilityList
     {
         if (!EventsCounter())
         {
-            float difference = (float)probabilities[lastEvent] * percentageToReduce;
+            float difference = probabilities[lastEvent] * percentageToReduce;
             float totalRestValue = (1 - probabilities[lastEvent]);
 
             for (int i = 0; i < probabilities.Length; i++)
