@@ -31,21 +31,21 @@ public class DnaTests
     [Fact]
     public void DnaOfOneSpeciesShareOneProbabilitySet()
     {
-        DNA first = new DNA("j1", .5f);
-        DNA second = new DNA("j1", .1f, .2f, .8f, 5);
+        DNA first = new DNA("shared species", .5f);
+        DNA second = new DNA("shared species", .1f, .2f, .8f, 5);
         Assert.Same(first.mutationProbabilities, second.mutationProbabilities);
-        Assert.Same(first.mutationProbabilities, SpeciesProbabilityManager.New("j1"));
-        Assert.NotSame(first.mutationProbabilities, new DNA("j1 other", .5f).mutationProbabilities);
+        Assert.Same(first.mutationProbabilities, SpeciesProbabilityManager.New("shared species"));
+        Assert.NotSame(first.mutationProbabilities, new DNA("other species", .5f).mutationProbabilities);
 
         //small and large chances go where they are named: a draw at .5 falls in the larger weight
-        Assert.Equal(1, new DNA("j1 small", 1f, .8f, .2f, 5).mutationProbabilities.Probability(new FixedRandom(.5)));
-        Assert.Equal(1, new DNA("j1 default", 1f).mutationProbabilities.Probability(new FixedRandom(.5)));
+        Assert.Equal(1, new DNA("small and large", 1f, .8f, .2f, 5).mutationProbabilities.Probability(new FixedRandom(.5)));
+        Assert.Equal(1, new DNA("default chances", 1f).mutationProbabilities.Probability(new FixedRandom(.5)));
     }
 
     [Fact]
     public void AssignStoresTheFieldsPlaceAsGeneAndSetsFieldsFromIt()
     {
-        DNA dna = new DNA("j2", .5f);
+        DNA dna = new DNA("assigning", .5f);
         double size = 12.5;
         dna.Assign(ref size, 10, 15, "size");
         float speed = 0;
@@ -64,7 +64,7 @@ public class DnaTests
     [Fact]
     public void AssignFromAZeroFieldDrawsARandomGeneThatLaterCallsKeep()
     {
-        DNA dna = new DNA("j2", .5f);
+        DNA dna = new DNA("assigning", .5f);
         int maxParticles = 0;
         dna.Assign(ref maxParticles, 150, 200, "particleCount");
         Assert.InRange(maxParticles, 150, 200);
@@ -77,7 +77,7 @@ public class DnaTests
     public void EvolveMovesEveryGeneOneStepClampedAndGivesAnOffspringWithACopy()
     {
         //a chance of 1: a gene always moves
-        DNA dna = new DNA("j3", 1f);
+        DNA dna = new DNA("evolving", 1f);
         double low = 10, middle = 15, high = 20;
         dna.Assign(ref low, 10, 20, "low");
         dna.Assign(ref middle, 10, 20, "middle");
